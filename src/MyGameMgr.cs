@@ -314,7 +314,7 @@ public class MyGameMgr : GameMgr
     /// Placed world prefabs keyed by globalId. onGameSaveLate saves them, onGameLoad rebuilds them,
     /// and initGlobalPrefabs instantiates those belonging to the current scene.
     /// </summary>
-    protected Dictionary<string, GlobalPrefab> dictGlobalPrefab;
+    protected Dictionary<string, GlobalPrefab> dictGlobalPrefab = new Dictionary<string, GlobalPrefab>();
     
     public Camera getPostGuiCam()
     {
@@ -1734,20 +1734,20 @@ public class MyGameMgr : GameMgr
         string timeString = null;
         if (hour == 0)
         {
-            timeString = "Noon";
+            timeString = "Midnight";
         }
         else if (hour == 12)
         {
-            timeString = "Midnight";
+            timeString = "Noon";
         }
         else if (hour > 12)
         {
             hour = hour - 12;
-            timeString = hour + " AM";
+            timeString = hour + " PM";
         }
         else
         {
-            timeString = hour + " PM";
+            timeString = hour + " AM";
         }       
         
         return "Day " + getGameDay(tick) + ", " + timeString;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A cutscene; cutSceneIsRunning is set while one plays.
+/// </summary>
+public class CutScene : MonoBehaviour
+{
+	public static bool cutSceneIsRunning = false;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Icon configuration on "GameIconMgr"; nothing is called on it yet.
+/// </summary>
+public class IconConfigMgr : MonoBehaviour
+{
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Input sources.
+/// </summary>
+public class InputHandler
+{
+	public enum InputMode
+	{
+		Touch,
+		Mouse,
+		Gamepad,
+	}
+}
