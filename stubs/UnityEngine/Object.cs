@@ -2,7 +2,6 @@
 // Component, Behaviour, MonoBehaviour, Transform) with only the members the game calls.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
