@@ -1576,7 +1576,7 @@ public class MyGameMgr : GameMgr
                 else
                 {
                     float h;
-                    if (getWorldHeight(obj.transform.position, out h))
+                    if (getWorldHeight(20, obj.transform.position, out h))
                     {
                         if (obj.transform.position.y < (h-10.05f))
                         {
