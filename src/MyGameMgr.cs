@@ -715,8 +715,8 @@ public class MyGameMgr : GameMgr
         {
             return 50;
         }
-        float LEVEL_DIVISOR = 3 + (((float)playerLevel) / 6);
-        return 100 / LEVEL_DIVISOR;
+        float levelDivisor = 3 + (((float)playerLevel) / 6);
+        return 100 / levelDivisor;
     }
 
     /// <summary>
@@ -1614,8 +1614,8 @@ public class MyGameMgr : GameMgr
 	/// Example at 20 ticks an hour: tick 1000 gives hour 2, and tick 1001 gives false.
 	/// </summary>
 	public bool isExactGameHour(int hour) {
-		int daysPassed = gameTick % TICKS_PER_HOUR;
-		if(daysPassed != 0) {
+		int ticksPastHour = gameTick % TICKS_PER_HOUR;
+		if(ticksPastHour != 0) {
 			return false;
 		}
 
