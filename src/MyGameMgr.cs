@@ -727,7 +727,6 @@ public class MyGameMgr : GameMgr
     /// </summary>
     public static float calcXpNpcKill(int playerLevel, int npcLevel, float baseXpValue)
     {        
-        float xp = baseXpValue;
         float xpFactor = 0;
         if (npcLevel > playerLevel)
         {
@@ -746,7 +745,7 @@ public class MyGameMgr : GameMgr
             }
         }
 
-        return xpFactor * xp;
+        return xpFactor * baseXpValue;
     }
 
     /// <summary>
@@ -1028,7 +1027,7 @@ public class MyGameMgr : GameMgr
     }
     public static int getMaxValue(float baseVal, float variance)
     {
-        return (int)(baseVal + (variance * baseVal)); ;
+        return (int)(baseVal + (variance * baseVal));
     }
 
     /// <summary>
@@ -1102,13 +1101,11 @@ public class MyGameMgr : GameMgr
     /// </summary>
     public bool getWorldHeight(float offsetHeight, Vector3 worldPos, float distance, int layerMask, out float h, out int layerHit)
     {
-        float rayLength = distance;
-
-        Debug.DrawRay(worldPos + (Vector3.up * offsetHeight), -Vector3.up * rayLength, Color.white, 3.0f);
+        Debug.DrawRay(worldPos + (Vector3.up * offsetHeight), -Vector3.up * distance, Color.white, 3.0f);
 
         RaycastHit hit;
 
-        if (Physics.Raycast(worldPos + (Vector3.up * offsetHeight), -Vector3.up, out hit, rayLength, layerMask))
+        if (Physics.Raycast(worldPos + (Vector3.up * offsetHeight), -Vector3.up, out hit, distance, layerMask))
         {
             layerHit = hit.collider.gameObject.layer;
             h = hit.point.y + 0.05f;
@@ -1687,8 +1684,7 @@ public class MyGameMgr : GameMgr
 	/// </summary>
 	public static int getGameHour(int tick) {		
 		int remTick = tick % TICKS_PER_DAY;
-		int whichHour = remTick / TICKS_PER_HOUR;
-		return whichHour;
+		return remTick / TICKS_PER_HOUR;
 	}
 
 
