@@ -425,9 +425,8 @@ public class MyGameMgr : GameMgr
         // before that, applyGuiOptions returns at once.
         SimpleGUI.setGuiInitCallback(this.onGuiInitialized);
 
-        // -1 is Unity's never-sleep value for Screen.sleepTimeout, so the device screen stays on
-        // during play.
-        Screen.sleepTimeout = -1;
+        // The device screen stays on during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         initSocial();
 
@@ -449,9 +448,9 @@ public class MyGameMgr : GameMgr
 
         layerMaskWorldPhysics = 1 << LAYER_WORLD_PHYSICS;
 
-        // 1 is the bit of layer 0 (LAYER_DEFAULT); this mask adds world, world objects, enemies,
-        // friendlies, activatables and climbables.
-        layerMaskCancelAutoMove = 1;
+        // The default layer plus world, world objects, enemies, friendlies, activatables and
+        // climbables.
+        layerMaskCancelAutoMove = 1 << LAYER_DEFAULT;
         layerMaskCancelAutoMove |= 1 << LAYER_WORLD;
         layerMaskCancelAutoMove |= 1 << LAYER_WORLD_OBJECT;
         layerMaskCancelAutoMove |= 1 << LAYER_ENEMY;
